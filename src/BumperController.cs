@@ -1,0 +1,27 @@
+using UnityEngine;
+
+public class BumperController : MonoBehaviour
+{
+    [SerializeField]
+    private float bounceForceMultiplier = 0.5f;
+
+    private Vector3 contactNormal;
+    private float contactSpeed;
+    private Rigidbody ballRigidbodyRef;
+
+    private void OnCollisionEnter(Collision contact)
+    {
+        if (contact.gameObject.CompareTag("Ball"))
+        {
+            contactNormal = contact.contacts[0].normal;
+
+            contactSpeed = contact.relativeVelocity.magnitude;
+
+            ballRigidbodyRef = contact.gameObject.GetComponent<Rigidbody>();
+
+            // The impulse scales with impact speed along the contact normal. For example, a hit at
+            // 10 m/s with multiplier 0.5 adds an impulse of 5.
+            ballRigidbodyRef.AddForce(contactNormal * contactSpeed * bounceForceMultiplier, ForceMode.Impulse);
+        }
+    }
+}
