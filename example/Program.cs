@@ -102,9 +102,8 @@ public static class Program
         if (o.GetComponent<Image>() is Image image) parts.Add(image.sprite?.name ?? "none");
         if (o.GetComponent<Rigidbody>() is Rigidbody body)
             parts.Add($"position {o.transform.position} velocity {body.velocity} mass {body.mass} drag {body.drag}");
-        if (o.GetComponent<CameraFollowController>() != null) parts.Add($"position {o.transform.position}");
-        if (o.GetComponent<CameraFollowController>() != null || o.GetComponent<GroundTiltController>() != null)
-            parts.Add($"rotation {o.transform.rotation}");
+        if (o.GetComponent<CameraFollowController>() != null) parts.Add($"position {o.transform.position} rotation {o.transform.rotation}");
+        if (o.GetComponent<GroundTiltController>() != null) parts.Add($"rotation {o.transform.rotation}");
         return string.Join(" ", parts);
     }
 
