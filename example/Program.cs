@@ -76,11 +76,12 @@ public static class Program
             case "enter": Touch("OnTriggerEnter", word); break;
             case "leave": Touch("OnTriggerExit", word); break;
             case "hit":
+                // As reported to the bumper: the normal points from the ball into it.
                 GameObject ball = Scenes.Named["Ball"], other = Scenes.Named[word];
                 other.SendMessage("OnCollisionEnter", new Collision
                 {
                     gameObject = ball,
-                    contacts = new[] { new ContactPoint { normal = (ball.transform.position - other.transform.position).normalized } },
+                    contacts = new[] { new ContactPoint { normal = (other.transform.position - ball.transform.position).normalized } },
                     relativeVelocity = ball.GetComponent<Rigidbody>().velocity,
                 });
                 break;

@@ -13,14 +13,14 @@ public class BumperController : MonoBehaviour
     {
         if (contact.gameObject.CompareTag("Ball"))
         {
-            contactNormal = contact.contacts[0].normal;
+            contactNormal = -contact.contacts[0].normal;
 
             contactSpeed = contact.relativeVelocity.magnitude;
 
             ballRigidbodyRef = contact.gameObject.GetComponent<Rigidbody>();
 
-            // The impulse scales with impact speed along the contact normal. For example, a hit at
-            // 10 m/s with multiplier 0.5 adds an impulse of 5.
+            // The contact normal points into the bumper, so the impulse goes against it, scaled by
+            // impact speed. For example, a hit at 10 m/s with multiplier 0.5 adds an impulse of 5.
             ballRigidbodyRef.AddForce(contactNormal * contactSpeed * bounceForceMultiplier, ForceMode.Impulse);
         }
     }

@@ -156,8 +156,10 @@ public class PlayerBallController : MonoBehaviour
             groundLayer
         ))
         {
+            // Right after a jump the ray still reaches the ground, so jumps come back on landing
+            // or once the ball stops rising.
+            if (!isGrounded || ballRigidbody.velocity.y <= 0f) jumpsRemaining = maxJumps;
             isGrounded = true;
-            jumpsRemaining = maxJumps;
         }
         else
         {

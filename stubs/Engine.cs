@@ -59,6 +59,8 @@ namespace UnityEngine
         public static T FindObjectOfType<T>() where T : Object => Engine.Live<T>().FirstOrDefault();
 
         public static void DontDestroyOnLoad(Object target) => ((GameObject)target).kept = true;
+
+        public static void Destroy(Object target) => ((GameObject)target).Remove();
     }
 
     public class GameObject : Object

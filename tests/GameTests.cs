@@ -47,10 +47,10 @@ public class GameTests
         return output.ToString();
     }
 
-    static bool Quits(Action act)
+    static int Quits(Action act)
     {
-        bool quit = false;
-        Action quitting = () => quit = true;
+        int quit = 0;
+        Action quitting = () => quit++;
         Application.quitting += quitting;
         act();
         Application.quitting -= quitting;
@@ -69,7 +69,7 @@ public class GameTests
         Run("press escape", "click Settings");
         Assert.Equal(1, Scene);
         Run("press escape");
-        Assert.True(Quits(() => Run("click Exit")));
+        Assert.Equal(1, Quits(() => Run("click Exit")));
     }
 
     [Fact]
@@ -133,7 +133,7 @@ public class GameTests
     }
 
     [Fact]
-    public void BumperPushesTheBallAlongTheNormal()
+    public void BumperPushesTheBallAway()
     {
         Load(5);
         Ball.velocity = new Vector3(-2, 0, 0);
@@ -194,7 +194,9 @@ public class GameTests
         Load(2);
         Run("press escape");
         Assert.Equal(0, Scene);
-        Assert.True(Quits(() => Run("press escape")));
+        // The copy that the menu scene brings when it loads again.
+        new GameObject("Exit").AddComponent<Exit>();
+        Assert.Equal(1, Quits(() => Run("press escape")));
     }
 
     [Fact]
@@ -265,6 +267,16 @@ public class GameTests
         float rising = Ball.velocity.y;
         Run("press space");
         Assert.InRange(Ball.velocity.y, rising * 0.99f, rising);
+
+        // Still within the ground ray just after takeoff: no jump comes back until landing.
+        Load(2, difficulty: 3);
+        Run("press space", "press space");
+        rising = Ball.velocity.y;
+        Run("press space");
+        Assert.InRange(Ball.velocity.y, rising * 0.99f, rising);
+        Get("Ball").transform.position = new Vector3(0, 0.5f, 0);
+        Run("press space");
+        Assert.True(Ball.velocity.y > rising + 1);
     }
 
     [Fact]
