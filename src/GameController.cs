@@ -12,8 +12,8 @@ public class GameController : MonoBehaviour
     public static int gameDifficulty = 1;
     public static string playerName = "Player";
 
-    public static System.Action<int> ChangeLifeEvent;
-    public static System.Action<string> ChangePlayerNameEvent;
+    public static Action<int> ChangeLifeEvent;
+    public static Action<string> ChangePlayerNameEvent;
 
     [SerializeField]
     [Header("Nombres de dificultad")]
@@ -154,7 +154,7 @@ public class GameController : MonoBehaviour
         // does nothing.
         if (levelIndex >= 2 && levelIndex <= 5)
         {
-            UnityEngine.SceneManagement.SceneManager.LoadScene(levelIndex);
+            SceneManager.LoadScene(levelIndex);
             return;
         }
     }

@@ -325,8 +325,7 @@ public class PlayerBallController : MonoBehaviour
             // while lives remain.
             if (GameController.playerLives > 0)
             {
-                UnityEngine.SceneManagement.SceneManager.LoadScene(
-                    UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
+                SceneManager.LoadScene(SceneManager.GetActiveScene().buildIndex);
             }
         }
     }
