@@ -9,15 +9,15 @@ public class BumperController : MonoBehaviour
     private float contactSpeed;
     private Rigidbody ballRigidbodyRef;
 
-    private void OnCollisionEnter(Collision contact)
+    private void OnCollisionEnter(Collision collision)
     {
-        if (contact.gameObject.CompareTag("Ball"))
+        if (collision.gameObject.CompareTag("Ball"))
         {
-            contactNormal = -contact.contacts[0].normal;
+            contactNormal = -collision.contacts[0].normal;
 
-            contactSpeed = contact.relativeVelocity.magnitude;
+            contactSpeed = collision.relativeVelocity.magnitude;
 
-            ballRigidbodyRef = contact.gameObject.GetComponent<Rigidbody>();
+            ballRigidbodyRef = collision.gameObject.GetComponent<Rigidbody>();
 
             // The contact normal points into the bumper, so the impulse goes against it, scaled by
             // impact speed. For example, a hit at 10 m/s with multiplier 0.5 adds an impulse of 5.

@@ -29,10 +29,10 @@ public class GameController : MonoBehaviour
 
     private void Start()
     {
-        var currentScene = SceneManager.GetActiveScene().buildIndex;
+        var currentSceneIndex = SceneManager.GetActiveScene().buildIndex;
         // Only the menu (0) and settings (1) scenes reload saved settings; levels keep the values
         // already in memory.
-        if (currentScene == 0 || currentScene == 1)
+        if (currentSceneIndex == 0 || currentSceneIndex == 1)
         {
             LoadGameSettings();
         }

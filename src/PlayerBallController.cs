@@ -281,7 +281,7 @@ public class PlayerBallController : MonoBehaviour
 
             // Acceleration mode ignores mass, so this divisor makes heavier settings turn less in
             // the air. Hard (mass 1.5) gets 50/1.5 ≈ 33.
-            float freezeTorqueCompensator = 1f / Mathf.Max(ballRigidbody.mass, 0.1f);
+            float massTorqueCompensator = 1f / Mathf.Max(ballRigidbody.mass, 0.1f);
 
             if (useInputTorqueInAir)
             {
@@ -290,13 +290,13 @@ public class PlayerBallController : MonoBehaviour
                     // Air torque signs are the reverse of the ground torque, and the forward axis
                     // gets half strength.
                     Vector3 airTorqueX = Vector3.forward * Mathf.Sign(movementInput.x);
-                    float scaledAirTorqueX = airTorqueMultiplier * freezeTorqueCompensator;
+                    float scaledAirTorqueX = airTorqueMultiplier * massTorqueCompensator;
                     ballRigidbody.AddTorque(airTorqueX * scaledAirTorqueX, ForceMode.Acceleration);
                 }
                 if (Mathf.Abs(movementInput.y) > 0.1f)
                 {
                     Vector3 airTorqueY = Vector3.right * -Mathf.Sign(movementInput.y);
-                    float scaledAirTorqueY = airTorqueMultiplier * freezeTorqueCompensator * 0.5f;
+                    float scaledAirTorqueY = airTorqueMultiplier * massTorqueCompensator * 0.5f;
                     ballRigidbody.AddTorque(airTorqueY * scaledAirTorqueY, ForceMode.Acceleration);
                 }
             }
