@@ -22,8 +22,7 @@ public class Exit : MonoBehaviour
     {
         if (Input.GetKeyDown(KeyCode.Escape))
         {
-            Scene currentScene = SceneManager.GetActiveScene();
-            if (currentScene.name == "00_MainMenu")
+            if (SceneManager.GetActiveScene().name == "00_MainMenu")
             {
                 Application.Quit();
             }

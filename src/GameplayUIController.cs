@@ -88,8 +88,7 @@ public class GameplayUIController : MonoBehaviour
     private void DisplayPlayerName(string playerName)
     {
         // Null or empty names show as "Random", the same fallback SetPlayerName uses.
-        string displayName = string.IsNullOrEmpty(playerName) ? "Random" : playerName;
-        playerNameText.text = displayName;
+        playerNameText.text = string.IsNullOrEmpty(playerName) ? "Random" : playerName;
     }
 
     private void DisplayLifeIcons(int currentLives)
